@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class RemoveSaveAction : MenuAction {
+
+    public override void execute() {
+        base.execute();
+        PlayerData.instance.removeSave();
+    }
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class EnterWaitingRoomAction : NetworkAction {
+
+	public override void execute() {
+		base.execute();
+		AsynchronousNetworkManager.instance.enterWaitingRoom(onSuccess.Invoke, onFailure.Invoke);
+	}
+}

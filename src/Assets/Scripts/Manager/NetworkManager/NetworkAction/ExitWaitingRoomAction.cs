@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ExitWaitingRoomAction : NetworkAction {
+
+	public override void execute() {
+		base.execute();
+		AsynchronousNetworkManager.instance.exitWaitingRoom(onSuccess.Invoke, onFailure.Invoke);
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SocialWakeUp : MonoBehaviour {
+
+    private void Start()
+    {
+        GooglePlayManager.instance.launch();
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public abstract class MenuAction : MonoBehaviour {
+    public virtual void execute()
+    {
+        return;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MenuActionQuit : MenuAction {
+    public override void execute()
+    {
+        base.execute();
+        Application.Quit();
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MenuActionReset : MenuAction {
+    public override void execute()
+    {
+        base.execute();
+        ApplicationManager.instance.reset();
+    }
+}
