@@ -120,7 +120,7 @@ public class ApplicationManager : MonoBehaviour {
 
         if (Input.GetKeyDown(_resetButton) && !_reset)
         {
-            _plane.fadeIn(_fadeSpeed);
+            _plane.fadeIn(_fadeSpeed, Color.black, loadLevel);
             _reset = true;
             _toLoad = Application.loadedLevelName;
         }

@@ -32,7 +32,7 @@ public class GameManagerOnline : GameManager
 
 		_receiver = FindObjectOfType<NetworkReceiver>();
 
-		AsynchronousNetworkManager.instance.retrievePunchlinesFromStart(new System.Action(onRetrievePunchlines));
+		AsynchronousNetworkManager.instance.retrievePunchlinesFromStart(new System.Action(onRetrievePunchlines), onRetrievePunchlines);
 	}
 
 	protected override void onRetrievePunchlines()
@@ -139,7 +139,7 @@ public class GameManagerOnline : GameManager
 	{
 		base.launchEnd();
 
-		AsynchronousNetworkManager.instance.closeRoom();
+		AsynchronousNetworkManager.instance.closeRoom(null, null);
 	}
 
 	public override void interruption()
@@ -151,7 +151,7 @@ public class GameManagerOnline : GameManager
 			return;
 		}
 
-		InGamePopup.instance.display("Sorry, your partner has left.", InGamePopup.Mode.Validation, wichFunction : ApplicationManager.instance.reset);
+		InGamePopup.instance.display("Sorry, your partner has left.", InGamePopup.Mode.Validation, null, ApplicationManager.instance.reset);
 		AsynchronousNetworkManager.instance.reset();
 	}
 

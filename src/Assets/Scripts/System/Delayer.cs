@@ -95,14 +95,14 @@ public class Delayer : MonoBehaviour
     // FUNCTION
     ///////////////////////////////////////////////
 
-    public void addMethodToWaitList<T>(object o, string methodName, object[] parameters, Mode mode, object modeValue = null, bool rightAfter = false, int insertionIndex = 1)
+    public void addMethodToWaitList<T>(T o, string methodName, object[] parameters = null, Mode mode = Mode.Time, object modeValue = null, bool rightAfter = false, int insertionIndex = 1)
     {
         float delay = 0f;
         switch (mode)
         {
             case Mode.Time:
                 {
-                    if (!float.TryParse(modeValue.ToString(), out delay))
+                    if (!float.TryParse((modeValue ?? 0f).ToString(), out delay))
                     {
                         return;
                     }

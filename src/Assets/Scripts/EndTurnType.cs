@@ -1,0 +1,5 @@
+public enum EndTurnType
+{
+    BASIC,
+    DURING_RETRIEVING
+}

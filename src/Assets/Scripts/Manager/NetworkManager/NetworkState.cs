@@ -1,0 +1,4 @@
+public enum NetworkState {
+	Sender,
+	Receiver
+}

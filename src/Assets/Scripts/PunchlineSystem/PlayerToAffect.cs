@@ -1,0 +1,6 @@
+public enum PlayerToAffect
+{
+    Player01,
+    Player02,
+    Both
+}

@@ -1,0 +1,6 @@
+public enum PriorityLevel
+{
+    Low,
+    Medium,
+    High
+}
