@@ -104,6 +104,7 @@ public class ApplicationManager : MonoBehaviour {
 
     void OnLevelWasLoaded(int level)
     {
+        _reset = false;
         if (_loadingMessage != null)
         {
             _loadingMessage.SetActive(false);
@@ -120,7 +121,7 @@ public class ApplicationManager : MonoBehaviour {
 
         if (Input.GetKeyDown(_resetButton) && !_reset)
         {
-            _plane.fadeIn(_fadeSpeed, Color.black, loadLevel);
+            _plane.fadeInOut(_fadeSpeed, Color.black, loadLevel, true);
             _reset = true;
             _toLoad = Application.loadedLevelName;
         }

@@ -70,7 +70,11 @@ public class PlayerData : MonoBehaviour
 
 	void OnLevelWasLoaded(int level)
 	{
-		checkFiles();
+		GameManager game = FindObjectOfType<GameManager>();
+		if (game == null || game.solo)
+			checkFiles();
+		else if (!game.online)
+			ValuesManager.instance.retrieving = false;
 		_lastCheckpoint = string.Empty;
 	}
 

@@ -249,6 +249,7 @@ public class AsynchronousNetworkManager : MonoBehaviour {
 				int.TryParse(responseParts[1], out _roomID);
 				bool.TryParse(responseParts[2], out _isFirstPlayer);
 				int.TryParse(responseParts[3], out _seed);
+				ValuesManager.instance.retrieving = false;
 				if (_isFirstPlayer) {
 					state = NetworkState.Sender;
 				}
