@@ -33,7 +33,6 @@ public static class Screen
             {
                 printSettings();
             }
-            return;
         }
         chat();
         scenery();

@@ -292,6 +292,13 @@ namespace UnityEngine
 
         internal static void step(float deltaTime)
         {
+            // A LoadLevel asked for during the last frame completes before this one starts, as Unity does.
+            if (levelToLoad != null)
+            {
+                string level = levelToLoad;
+                levelToLoad = null;
+                loadLevel(level);
+            }
             frame++;
             Time.deltaTime = deltaTime;
             Time.fixedDeltaTime = deltaTime;
@@ -329,12 +336,6 @@ namespace UnityEngine
             foreach (Object o in toDestroy)
             {
                 destroy(o, true);
-            }
-            if (levelToLoad != null)
-            {
-                string level = levelToLoad;
-                levelToLoad = null;
-                loadLevel(level);
             }
         }
 

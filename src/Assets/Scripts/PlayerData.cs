@@ -140,6 +140,7 @@ public class PlayerData : MonoBehaviour
 		}
 		checkpointToLoad = "checkpoint";
 		ValuesManager.instance.settings.fileToLoad = ValuesManager.instance.settings.currentFile;
+		ValuesManager.instance.retrieving = false;
 	}
 
 	public void createCheckpointAtTheEndOfTurn(string checkpointName)
