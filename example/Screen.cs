@@ -13,7 +13,7 @@ public static class Screen
     static HashSet<string> _shownMessages = new HashSet<string>();
     static Dictionary<Text, string> _shownTexts = new Dictionary<Text, string>();
     static TextUpdater _chat;
-    static string _level;
+    static GameObject _canvas;
     static string _background;
     static string _character;
     static bool _kinematic;
@@ -25,11 +25,12 @@ public static class Screen
 
     public static void update()
     {
-        if (_level != Application.loadedLevelName)
+        GameObject canvas = GameObject.Find("canvas");
+        if (canvas != _canvas)
         {
-            _level = Application.loadedLevelName;
-            Console.WriteLine("=== " + _level + " ===");
-            if (_level == "menu")
+            _canvas = canvas;
+            Console.WriteLine("=== " + Application.loadedLevelName + " ===");
+            if (Application.loadedLevelName == "menu")
             {
                 printSettings();
             }

@@ -12,11 +12,6 @@ namespace UnityEngine.Events
     {
         internal List<Delegate> _listeners = new List<Delegate>();
 
-        public int listenerCount
-        {
-            get { return _listeners.Count; }
-        }
-
         public void RemoveAllListeners()
         {
             _listeners.Clear();

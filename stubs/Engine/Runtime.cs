@@ -113,7 +113,7 @@ namespace UnityEngine
         public static int loadedLevel { get; internal set; } = -1;
         public static string persistentDataPath { get; internal set; } = System.IO.Path.GetTempPath();
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static SystemLanguage systemLanguage { get; internal set; } = SystemLanguage.English;
+        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static int targetFrameRate { get; set; }
 
         public static void LoadLevel(string name)
@@ -255,11 +255,6 @@ namespace UnityEngine
         public static void setDataPath(string path)
         {
             Application.persistentDataPath = path;
-        }
-
-        public static void setSystemLanguage(SystemLanguage language)
-        {
-            Application.systemLanguage = language;
         }
 
         public static void pressKey(KeyCode key)
