@@ -121,6 +121,16 @@ public abstract class GameTest : EngineTest
         Assert.Empty(EngineHost.exceptions);
     }
 
+    /// <summary>Leaves a saved solo game behind, as a player who quit in the middle does, and starts again.</summary>
+    protected void withSavedSoloGame()
+    {
+        GameStateSave state = new GameStateSave();
+        state.fileName = "Test";
+        state.punchlinesID.Add(0);
+        DataManager.SaveBinaryData(file("gameState.save"), state);
+        start();
+    }
+
     protected string file(string name)
     {
         return Path.Combine(dataPath, name);

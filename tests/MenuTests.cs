@@ -15,6 +15,7 @@ public class MenuTests : GameTest
     [Fact]
     public void offlineThePartnersLinesArePickedAtRandomAndDebugModeOffersEveryLineToBoth()
     {
+        withSavedSoloGame();
         Scenes.settings.playersDropdown.value = 1;
         enter("Play offline", "offline");
         play(offered => offered[0], () => choices().Length > 0);

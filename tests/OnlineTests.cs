@@ -84,8 +84,9 @@ public class OnlineTests : GameTest
     }
 
     [Fact]
-    public void twoPlayersArePairedInOneRoomWithOneSeed()
+    public void twoPlayersArePairedInOneRoomWithOneSeedForANewGameEvenBesideASavedSoloGame()
     {
+        withSavedSoloGame();
         pair();
         Assert.Equal(_room, AsynchronousNetworkManager.instance.roomID);
         Assert.True(AsynchronousNetworkManager.instance.isFirstPlayer);
