@@ -100,12 +100,6 @@ namespace UnityEngine
             _bools[name] = value;
         }
 
-        public bool GetBool(string name)
-        {
-            bool value;
-            return _bools.TryGetValue(name, out value) && value;
-        }
-
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             if (enabled && _frame != Time.frameCount)

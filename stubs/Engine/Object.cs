@@ -60,11 +60,6 @@ namespace UnityEngine
             World.destroy(obj, false);
         }
 
-        public static void Destroy(Object obj, float delay)
-        {
-            World.destroy(obj, false);
-        }
-
         public static void DestroyImmediate(Object obj)
         {
             World.destroy(obj, true);
@@ -429,11 +424,6 @@ namespace UnityEngine
                 World.refreshComponent(this);
             }
         }
-
-        public bool isActiveAndEnabled
-        {
-            get { return _enabled && _gameObject.activeInHierarchy; }
-        }
     }
 
     public class MonoBehaviour : Behaviour
@@ -477,15 +467,6 @@ namespace UnityEngine
             }
         }
 
-        public void StopAllCoroutines()
-        {
-            World.stopCoroutines(this, null);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 
     public class ScriptableObject : Object

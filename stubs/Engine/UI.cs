@@ -35,11 +35,6 @@ namespace UnityEngine
     {
         public IList<UILineInfo> lines = new List<UILineInfo>();
         public IList<UICharInfo> characters = new List<UICharInfo>();
-
-        public int lineCount
-        {
-            get { return lines.Count; }
-        }
     }
 }
 
@@ -113,11 +108,6 @@ namespace UnityEngine.UI
         }
 
         public TextGenerator cachedTextGeneratorForLayout
-        {
-            get { return _layoutGenerator; }
-        }
-
-        public TextGenerator cachedTextGenerator
         {
             get { return _layoutGenerator; }
         }
