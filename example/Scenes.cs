@@ -86,6 +86,12 @@ public static class Scenes
         return a;
     }
 
+    /// <summary>The pooler's pools are a serialized private field, set as the scene file sets it.</summary>
+    public static void setPools(ObjectsPooler pooler, params Pool[] pools)
+    {
+        typeof(ObjectsPooler).GetField("_pools", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(pooler, pools);
+    }
+
     static Sprite blank(int width, int height)
     {
         return Sprite.Create(new Texture2D(width, height), new Rect(0, 0, width, height), Vector2.zero);
@@ -316,8 +322,7 @@ public static class Scenes
         new GameObject("[PORTRAITS]").AddComponent<PortraitsContainer>().portraits = portraits.ToArray();
 
         ObjectsPooler pooler = new GameObject("[POOLER]").AddComponent<ObjectsPooler>();
-        typeof(ObjectsPooler).GetField("_pools", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-            .SetValue(pooler, new[] { new Pool { prefab = _chunkPrefab, instancesNumber = 4 }, new Pool { prefab = _messagePrefab, instancesNumber = 20 } });
+        setPools(pooler, new Pool { prefab = _chunkPrefab, instancesNumber = 4 }, new Pool { prefab = _messagePrefab, instancesNumber = 20 });
         MessageCreator creator = new GameObject("[MESSAGE_CREATOR]").AddComponent<MessageCreator>();
         creator.tilesStyles = new[]
         {

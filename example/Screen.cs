@@ -60,6 +60,14 @@ public static class Screen
         return int.TryParse(name.Substring(name.LastIndexOf('_') + 1), out n) ? n : 0;
     }
 
+    /// <summary>The chat's messages now shown, in their order: by chunk, then by place in the chunk.</summary>
+    public static IEnumerable<FlowMessage> messages()
+    {
+        return UnityEngine.Object.FindObjectsOfType<FlowMessage>()
+            .Where(m => m.transform.parent != null && m.transform.parent.GetComponent<Chunk>() != null)
+            .OrderBy(m => number(m.transform.parent.name)).ThenBy(m => number(m.name));
+    }
+
     static void chat()
     {
         TextUpdater chat = UnityEngine.Object.FindObjectOfType<TextUpdater>();
@@ -74,10 +82,7 @@ public static class Screen
         {
             return;
         }
-        IEnumerable<FlowMessage> messages = UnityEngine.Object.FindObjectsOfType<FlowMessage>()
-            .Where(m => m.transform.parent != null && m.transform.parent.GetComponent<Chunk>() != null)
-            .OrderBy(m => number(m.transform.parent.name)).ThenBy(m => number(m.name));
-        foreach (FlowMessage message in messages)
+        foreach (FlowMessage message in messages())
         {
             Text label = message.GetComponentInChildren<Text>();
             string key = message.transform.parent.name + "/" + message.name + "/" + (message.isPicture() ? "picture" : label.text);

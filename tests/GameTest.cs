@@ -49,11 +49,13 @@ public abstract class GameTest : EngineTest
         return true;
     }
 
-    protected static void until(Func<bool> condition, int maxFrames = 600)
+    /// <summary>Steps frames until the condition holds; with a pause, in real time, so that web requests get their answers.</summary>
+    protected static void until(Func<bool> condition, int maxFrames = 600, int pauseMilliseconds = 0)
     {
         for (int i = 0; i < maxFrames && !condition(); i++)
         {
             frames(1);
+            System.Threading.Thread.Sleep(pauseMilliseconds);
         }
         Assert.True(condition());
     }
@@ -86,9 +88,7 @@ public abstract class GameTest : EngineTest
     /// <summary>The chat as shown, in order: texts, or [picture name].</summary>
     protected static List<string> chat()
     {
-        return UnityEngine.Object.FindObjectsOfType<FlowMessage>()
-            .Where(m => m.transform.parent != null && m.transform.parent.GetComponent<Chunk>() != null)
-            .OrderBy(m => int.Parse(m.transform.parent.name.Split('_')[1])).ThenBy(m => int.Parse(m.name.Split('_')[1]))
+        return Screen.messages()
             .Select(m => m.isPicture() ? "[picture " + m.GetComponent<Image>().sprite.name + "]" : Screen.plain(m.GetComponentInChildren<Text>().text))
             .ToList();
     }

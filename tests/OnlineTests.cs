@@ -43,15 +43,9 @@ public class OnlineTests : GameTest
         return response.Content.ReadAsStringAsync().Result;
     }
 
-    /// <summary>Steps frames in real time, so that the game's requests get their answers.</summary>
     static void wait(Func<bool> condition)
     {
-        for (int i = 0; i < 1000 && !condition(); i++)
-        {
-            frames(1);
-            Thread.Sleep(10);
-        }
-        Assert.True(condition());
+        until(condition, 1000, 10);
     }
 
     static bool popup(string text)

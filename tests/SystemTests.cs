@@ -55,8 +55,7 @@ public class SystemTests : EngineTest
         EngineHost.build(() =>
         {
             ObjectsPooler pooler = new GameObject("pooler").AddComponent<ObjectsPooler>();
-            typeof(ObjectsPooler).GetField("_pools", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .SetValue(pooler, new[] { new Pool { prefab = prefab, instancesNumber = 2 } });
+            Scenes.setPools(pooler, new Pool { prefab = prefab, instancesNumber = 2 });
         });
 
         GameObject first = ObjectsPooler.instance.instantiate("bubble");
@@ -94,8 +93,7 @@ public class SystemTests : EngineTest
         EngineHost.build(() =>
         {
             ObjectsPooler pooler = new GameObject("pooler").AddComponent<ObjectsPooler>();
-            typeof(ObjectsPooler).GetField("_pools", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .SetValue(pooler, new[] { new Pool { prefab = template, instancesNumber = 2 } });
+            Scenes.setPools(pooler, new Pool { prefab = template, instancesNumber = 2 });
             creator = new GameObject("creator").AddComponent<MessageCreator>();
             creator.tilesStyles = new[] { new TilesStyle { name = "Player01", anchor = TextUpdater.AnchorType.Left, sprite = bubble, spacing = new Vector2(5, 12) } };
         });

@@ -9,24 +9,7 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        internal static Object instantiate(Object original)
-        {
-            if (original is GameObject go)
-            {
-                return instantiateTree(go);
-            }
-            if (original is Component c)
-            {
-                GameObject clone = instantiateTree(c.gameObject);
-                return clone._components[c.gameObject._components.IndexOf(c)];
-            }
-            Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
-            copyFields(original, copy, new Dictionary<object, object>());
-            copy.name = original.name + "(Clone)";
-            return copy;
-        }
-
-        static GameObject instantiateTree(GameObject original)
+        internal static GameObject instantiate(GameObject original)
         {
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             bool prefab = World.buildingPrefab;

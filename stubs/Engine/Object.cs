@@ -81,7 +81,7 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            return Cloner.instantiate(original);
+            return Cloner.instantiate((GameObject)original);
         }
 
         public static T FindObjectOfType<T>() where T : Object

@@ -83,16 +83,7 @@ namespace UnityEngine
 
         internal static void call(MonoBehaviour b, string name, object arg = null)
         {
-            MethodInfo m = findMethod(b.GetType(), name);
-            if (m == null)
-            {
-                return;
-            }
-            object result = invoke(b, m, arg);
-            if (result is IEnumerator routine && !b._destroyed)
-            {
-                startCoroutine(b, routine, null);
-            }
+            sendMessage(b, name, arg);
         }
 
         internal static bool sendMessage(MonoBehaviour b, string name, object arg)
@@ -103,7 +94,7 @@ namespace UnityEngine
                 return false;
             }
             object result = invoke(b, m, arg);
-            if (result is IEnumerator routine)
+            if (result is IEnumerator routine && !b._destroyed)
             {
                 startCoroutine(b, routine, null);
             }
