@@ -86,4 +86,22 @@ public class MenuTests : GameTest
         frames(1);
         Assert.True(EngineHost.quitRequested);
     }
+
+    [Fact]
+    public void theGameCenterButtonSignsInAndShowsTheAchievementsOnItsFirstPress()
+    {
+        System.Action<string> print = EngineHost.output;
+        System.Collections.Generic.List<string> printed = new System.Collections.Generic.List<string>();
+        EngineHost.output = printed.Add;
+        try
+        {
+            Assert.True(press("Game Center"));
+            frames(2);
+        }
+        finally
+        {
+            EngineHost.output = print;
+        }
+        Assert.Contains(printed, line => line.StartsWith("[achievements]"));
+    }
 }

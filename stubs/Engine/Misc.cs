@@ -147,7 +147,7 @@ namespace UnityEngine
                 return;
             }
             _start = Time.time + delay;
-            _length = clip.length + delay;
+            _length = clip.length;
             EngineHost.playedClips.Add(clip.name);
         }
 

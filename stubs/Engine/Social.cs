@@ -1,5 +1,6 @@
 // Stand-in for the sign-in service behind UnityEngine.Social (Game Center / Google Play Games): a plain stand-in where
-// sign-in succeeds, reported progress is kept and given back by LoadAchievements, and ShowAchievementsUI prints it.
+// sign-in succeeds on the next frame, as the service answers later, reported progress is kept and given back by
+// LoadAchievements, and ShowAchievementsUI prints it.
 // Also stands in for the Google Play Games plug-in's PlayGamesPlatform.Activate.
 using System;
 using System.Collections.Generic;
@@ -31,8 +32,11 @@ namespace UnityEngine.SocialPlatforms
 
         public void Authenticate(Action<bool> callback)
         {
-            authenticated = true;
-            callback(true);
+            World.nextFrame.Add(() =>
+            {
+                authenticated = true;
+                callback(true);
+            });
         }
     }
 

@@ -16,6 +16,7 @@ namespace UnityEngine
         static List<Coroutine> _coroutines = new List<Coroutine>();
         static List<Object> _toDestroy = new List<Object>();
         internal static string levelToLoad;
+        internal static List<Action> nextFrame = new List<Action>();
         static Dictionary<string, MethodInfo> _methods = new Dictionary<string, MethodInfo>();
 
         internal static void register(GameObject go)
@@ -295,6 +296,12 @@ namespace UnityEngine
             Time.fixedDeltaTime = deltaTime;
             Time.time += deltaTime;
             Time.frameCount = frame;
+            Action[] answers = nextFrame.ToArray();
+            nextFrame.Clear();
+            foreach (Action answer in answers)
+            {
+                answer();
+            }
 
             bool startedOne = true;
             while (startedOne)
@@ -536,6 +543,7 @@ namespace UnityEngine
             _coroutines.Clear();
             _toDestroy.Clear();
             _pendingAwake.Clear();
+            nextFrame.Clear();
             levelToLoad = null;
             Application.loadedLevelName = string.Empty;
         }
