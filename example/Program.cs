@@ -14,8 +14,6 @@ public static class Program
 
     public static int Main(string[] args)
     {
-        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
-        Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
         string server = "http://127.0.0.1:8080/";
         string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".chat-story");
         for (int i = 0; i + 1 < args.Length; i += 2)

@@ -178,7 +178,7 @@ public static class Scenes
     static void persistent()
     {
         GameObject app = new GameObject("application_manager");
-        app.AddComponent<ApplicationManager>();
+        app.AddComponent<ApplicationManager>()._master = _mixer;
         text("loading", app.transform, "Loading...");
         GameObject plane = ui("plane_fader", app.transform, 1000, 1600);
         plane.AddComponent<Image>().color = Color.clear;

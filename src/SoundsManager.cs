@@ -30,7 +30,7 @@ public class SoundsManager : MonoBehaviour {
     #endregion
 
     void Awake () {
-        if (_instance == null)
+        if (_instance == null || _instance == this)
         {
             _instance = this;
         }

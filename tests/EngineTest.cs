@@ -9,6 +9,7 @@ using Xunit;
 public abstract class EngineTest : IDisposable
 {
     protected readonly string dataPath;
+    readonly System.Globalization.CultureInfo _culture = System.Globalization.CultureInfo.CurrentCulture;
 
     protected EngineTest()
     {
@@ -24,6 +25,7 @@ public abstract class EngineTest : IDisposable
     public virtual void Dispose()
     {
         EngineHost.clear();
+        System.Globalization.CultureInfo.CurrentCulture = _culture;
         try
         {
             Directory.Delete(dataPath, true);

@@ -65,6 +65,9 @@ public class MenuTests : GameTest
     {
         enter("Play solo", "solo");
         until(() => choices().Length > 0);
+        float volume = -1f;
+        System.Func<bool> heard = () => ApplicationManager.instance._master.GetFloat("masterVolume", out volume) && volume == 0f;
+        Assert.True(heard());
         choices()[0].onClick.Invoke();
         until(() => chat().Count == 1);
         TextUpdater before = Object.FindObjectOfType<TextUpdater>();
@@ -78,9 +81,10 @@ public class MenuTests : GameTest
         Assert.Equal(0.025f, GameTime.instance.DeltaTime, 4);
         Assert.True(press("Normal speed"));
 
+        ApplicationManager.instance._canReset = false;
         EngineHost.pressKey(KeyCode.Escape);
         until(() => Application.loadedLevelName == "menu");
-        frames(2);
+        until(heard);
         Assert.False(EngineHost.quitRequested);
         EngineHost.pressKey(KeyCode.Escape);
         frames(1);

@@ -114,6 +114,10 @@ public class OnlineTests : GameTest
     {
         pair();
         Assert.True(press("Menu"));
+        Assert.DoesNotContain(buttons(), b => label(b) == "Hide the chat");
+        buttons().First(b => label(b) == "No").onClick.Invoke();
+        Assert.Contains(buttons(), b => label(b) == "Hide the chat");
+        Assert.True(press("Menu"));
         Assert.True(popup("Do you really want to quit this online game?"));
         Assert.True(press("Yes"));
         wait(() => Application.loadedLevelName == "menu");

@@ -43,6 +43,7 @@ public class ReceiverTests : EngineTest
         Assert.Equal(1f, group.alpha);
         Assert.Equal(new object[] { "played" }, probe.received);
 
+        alpha._onComplete = new Receiver[] { null, go.AddComponent<ReceiverShowHide>() };
         alpha.rewind(go, "done", "rewound");
         frames(5);
         Assert.Equal(0f, group.alpha);
@@ -136,5 +137,10 @@ public class ReceiverTests : EngineTest
         frames(5);
         Assert.Equal("in out middle after", calls);
         Assert.False(PlaneFader.instance.isPlaying());
+
+        EngineHost.clear();
+        PlaneFader.instance.fadeIn(5f, Color.black, () => calls = "created");
+        frames(4);
+        Assert.Equal("created", calls);
     }
 }

@@ -69,6 +69,7 @@ public class SoloTests : GameTest
     [Fact]
     public void theStorysEffectsAreSeenAlongTheWay()
     {
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
         Assert.True(press("Achievements"));
         enter("Play solo", "solo");
         bool tapAwaited = false, faded = false, placeShown = false, kinematicShown = false;

@@ -119,4 +119,55 @@ public class SystemTests : EngineTest
         Assert.Null(plain.GetComponent<Image>());
         Assert.True(plain.rect.height < message.rect.height && plain.rect.width < message.rect.width);
     }
+    [Fact]
+    public void aSingletonReadBeforeItsAwakeKeepsItsSceneObject()
+    {
+        EngineHost.clear();
+        GameObject time = null, sounds = null, portraits = null, chat = null;
+        EngineHost.build(() =>
+        {
+            time = new GameObject("game_time");
+            Assert.Same(time.AddComponent<GameTime>(), GameTime.instance);
+            sounds = new GameObject("sounds");
+            Assert.Same(sounds.AddComponent<SoundsManager>(), SoundsManager.instance);
+            portraits = new GameObject("portraits");
+            Assert.Same(portraits.AddComponent<PortraitsContainer>(), PortraitsContainer.instance);
+            GameObject canvas = ui("canvas");
+            canvas.AddComponent<Canvas>();
+            chat = ui("chat", canvas.transform);
+            ui("content", chat.transform);
+            Assert.Same(chat.AddComponent<TextUpdater>(), TextUpdater.instance);
+        });
+
+        Assert.True(time != null && GameTime.instance.gameObject == time);
+        Assert.True(portraits != null && PortraitsContainer.instance.gameObject == portraits);
+        Assert.True(chat.GetComponent<TextUpdater>() != null && TextUpdater.instance.isEmpty());
+        Assert.Same(sounds.GetComponent<SoundsManager>(), SoundsManager.instance);
+        Assert.NotNull(SoundsManager.instance.playClip("thunder", 1f, false, true));
+    }
+
+    public class Pointer : MouseEvents
+    {
+        public List<string> events = new List<string>();
+
+        protected override void event_click()
+        {
+            events.Add("click");
+        }
+
+        protected override void event_upOn()
+        {
+            events.Add("upOn");
+        }
+    }
+
+    [Fact]
+    public void aPressAndReleaseOnAnObjectIsAClickAndAnUpOnIt()
+    {
+        Pointer pointer = new GameObject("pointer").AddComponent<Pointer>();
+        pointer.SendMessage("OnMouseEnter");
+        pointer.SendMessage("OnMouseDown");
+        pointer.SendMessage("OnMouseUp");
+        Assert.Equal(new[] { "click", "upOn" }, pointer.events);
+    }
 }

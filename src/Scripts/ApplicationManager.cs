@@ -151,6 +151,7 @@ public class ApplicationManager : MonoBehaviour {
         }
         Application.LoadLevel(_toLoad);
         _targetProgress = 0.0f;
+        enabled = true;
         System.GC.Collect();
     }
 
@@ -172,7 +173,7 @@ public class ApplicationManager : MonoBehaviour {
         float volume = Mathf.Lerp(0, -80, _progress);
         _master.SetFloat("masterVolume", volume);
 
-        if (_progress == _targetProgress)
+        if (_progress == _targetProgress && !_canReset)
         {
             enabled = false;
         }

@@ -60,7 +60,7 @@ public class TextUpdater : MonoBehaviour
     // ============================================ MONOBEHAVIOUR
     void Awake()
     {
-        if ( _instance == null )
+        if ( _instance == null || _instance == this )
         {
             _instance = this;
         }

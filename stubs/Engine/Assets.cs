@@ -44,6 +44,10 @@ namespace UnityEngine
         public float length { get; internal set; }
     }
 
+    public class Font : Object
+    {
+    }
+
     public static class Resources
     {
         static Dictionary<string, Object> _loaded = new Dictionary<string, Object>();
@@ -102,6 +106,14 @@ namespace UnityEngine
                 }
             }
             return list.ToArray();
+        }
+
+        /// <summary>The engine's own assets (its default font): a plain object of that name.</summary>
+        public static T GetBuiltinResource<T>(string path) where T : Object
+        {
+            T asset = (T)Activator.CreateInstance(typeof(T), true);
+            asset.name = Path.GetFileNameWithoutExtension(path);
+            return asset;
         }
 
         public static void UnloadUnusedAssets()

@@ -88,6 +88,7 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         string _text = string.Empty;
+        public Font font;
         public int fontSize = 14;
         public bool supportRichText = true;
         [NonSerialized] TextGenerator _layoutGenerator = new TextGenerator();

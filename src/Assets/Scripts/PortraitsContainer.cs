@@ -34,7 +34,7 @@ public class PortraitsContainer : MonoBehaviour
 
 	void Awake()
 	{
-		if (_instance == null)
+		if (_instance == null || _instance == this)
 		{
 			_instance = this;
 		}

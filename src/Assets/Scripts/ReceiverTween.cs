@@ -226,8 +226,9 @@ public abstract class ReceiverTween : Receiver {
 	
 	void waitProgress(){
 		bool ok = true;
-		foreach(ReceiverTween tween in _onComplete){
-			if(tween.isPlaying){ok = false;}
+		foreach(Receiver receiver in _onComplete){
+			ReceiverTween tween = receiver as ReceiverTween;
+			if(tween != null && tween.isPlaying){ok = false;}
 		}
 		if(!ok){return;}
 		

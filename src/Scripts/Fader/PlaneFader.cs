@@ -19,7 +19,7 @@ public class PlaneFader : MonoBehaviour
                 _instance = FindObjectOfType<PlaneFader>();
                 if (_instance == null)
                 {
-                    _instance = new GameObject("plane_fader").AddComponent<PlaneFader>();
+                    _instance = new GameObject("plane_fader", typeof(Image)).AddComponent<PlaneFader>();
                 }
             }
             return _instance;

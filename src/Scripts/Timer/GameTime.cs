@@ -60,7 +60,7 @@ public class GameTime : MonoBehaviour {
 
     void Awake()
     {
-        if (_instance == null)
+        if (_instance == null || _instance == this)
         {
             _instance = this;
         }

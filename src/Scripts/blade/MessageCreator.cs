@@ -31,6 +31,7 @@ public class MessageCreator : MonoBehaviour
   void Awake()
   {
     _measure = new GameObject("measure", typeof(RectTransform)).AddComponent<Text>();
+    _measure.font = Resources.GetBuiltinResource<Font>("Arial.ttf");
     _measure.transform.SetParent(transform);
     _measure.gameObject.SetActive(false);
   }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Xml;
@@ -199,7 +200,7 @@ public class Punchline
         {
             case "System.Single":
                 float floatBuffer;
-                if (!float.TryParse(parameterToTest, out floatBuffer))
+                if (!float.TryParse(parameterToTest, NumberStyles.Float, CultureInfo.InvariantCulture, out floatBuffer))
                 {
                     parameter = null;
                     return false;
@@ -800,7 +801,7 @@ public class Punchline
             return;
         Delayer.instance.pause(true);
         string[] colorsString = color.Split(',');
-        PlaneFader.instance.fadeInOut(1f / (duration * 0.5f), new Color(float.Parse(colorsString[0]), float.Parse(colorsString[1]), float.Parse(colorsString[2]), float.Parse(colorsString[3])), Delayer.instance.restart, false);
+        PlaneFader.instance.fadeInOut(1f / (duration * 0.5f), new Color(float.Parse(colorsString[0], CultureInfo.InvariantCulture), float.Parse(colorsString[1], CultureInfo.InvariantCulture), float.Parse(colorsString[2], CultureInfo.InvariantCulture), float.Parse(colorsString[3], CultureInfo.InvariantCulture)), Delayer.instance.restart, false);
     }
     public static void AddPicture(string pictureName, float ratio, string playerToAffect)
     {

@@ -130,6 +130,9 @@ public class InGamePopup : MonoBehaviour {
 
     private void cancel() {
         setActive(false);
+
+        if (OnValidation != null)
+            OnValidation.Invoke();
     }
 
     private void setActive(bool value) {

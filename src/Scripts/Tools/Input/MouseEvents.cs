@@ -68,14 +68,15 @@ public abstract class MouseEvents : MonoBehaviour
 	
 	void OnMouseUp()
 	{
+		bool click = _click, mouseDown = isMouseDown();
 		event_up();
 
-		if (_click)
+		if (click)
 		{
 			event_click();
 		}
 
-		if (isMouseDown())
+		if (mouseDown)
 		{
 			event_upOn();
 		}
