@@ -119,6 +119,7 @@ public class SystemTests : EngineTest
         Assert.Null(plain.GetComponent<Image>());
         Assert.True(plain.rect.height < message.rect.height && plain.rect.width < message.rect.width);
     }
+
     [Fact]
     public void aSingletonReadBeforeItsAwakeKeepsItsSceneObject()
     {
