@@ -30,6 +30,7 @@ public class StoryDataTests : EngineTest
     [InlineData(Language.French)]
     public void theStoryAndItsDataLoadInEachLanguageWithEveryEffectAccepted(Language language)
     {
+        if (language == Language.French) System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
         values().settings.fileToLoad = "Test";
         LanguageManager.instance.lang = language;
         TextReader.instance.setUp();

@@ -313,7 +313,7 @@ public class Punchline
         }
 
         if (effectName == "ActivateTagWithPercentage")
-            parameters[parameters.Count - 1] = Random.value.ToString();
+            parameters[parameters.Count - 1] = Random.value.ToString(CultureInfo.InvariantCulture);
 
         if (effectName == "ActivatePoolTags")
         {
