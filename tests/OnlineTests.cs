@@ -84,7 +84,7 @@ public class OnlineTests : GameTest
         pair();
         Assert.Equal(_room, AsynchronousNetworkManager.instance.roomID);
         Assert.True(AsynchronousNetworkManager.instance.isFirstPlayer);
-        Assert.True(choices().All(c => c.GetComponent<GameButton>().currentPunchline.isTaged("Start")));
+        Assert.True(choices().All(c => c.GetComponent<GameButton>().currentPunchline.isTagged("Start")));
     }
 
     [Fact]

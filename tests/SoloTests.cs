@@ -15,7 +15,7 @@ public class SoloTests : GameTest
     public void aNewSoloGameIsPlayedToTheStorysEndThenItsResetButtonLeadsToTheMenu()
     {
         enter("Play solo", "solo");
-        Assert.True(choices().All(c => c.GetComponent<GameButton>().currentPunchline.isTaged("Start")));
+        Assert.True(choices().All(c => c.GetComponent<GameButton>().currentPunchline.isTagged("Start")));
 
         play(offered => offered[0], resetShown);
         Assert.Contains(chat(), line => line.Contains("THE END"));
@@ -45,7 +45,7 @@ public class SoloTests : GameTest
         enter("Play solo", "solo");
         until(() => choices().Length > 0);
         Assert.Empty(chat());
-        Assert.True(choices().All(c => c.GetComponent<GameButton>().currentPunchline.isTaged("Start")));
+        Assert.True(choices().All(c => c.GetComponent<GameButton>().currentPunchline.isTagged("Start")));
     }
 
     [Fact]

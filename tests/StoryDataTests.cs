@@ -77,7 +77,7 @@ public class StoryDataTests : EngineTest
         frames(1);
         foreach (string achievement in parameters(story(), "CompleteAchievement"))
         {
-            SuccessManager.instance.completeSucces(achievement);
+            SuccessManager.instance.completeSuccess(achievement);
         }
 
         IAchievement[] reported = null;

@@ -25,7 +25,7 @@ public class RegexManager : MonoBehaviour
 
     string _input;
     MatchEvaluator _evaluator;
-    MatchEvaluator _ligthEvaluator;
+    MatchEvaluator _lightEvaluator;
     List<SpecialMessageFeature> _featuresToAdd;
 
 
@@ -44,7 +44,7 @@ public class RegexManager : MonoBehaviour
         }
 
         _evaluator = new MatchEvaluator( getTextAndFeatures );
-        _ligthEvaluator = new MatchEvaluator( getText );
+        _lightEvaluator = new MatchEvaluator( getText );
         _input = "<[-a-zA-Z0-9._=,:/" + Regex.Escape( "+?. " ) + "]+>";
     }
 
@@ -55,7 +55,7 @@ public class RegexManager : MonoBehaviour
     // ============================================ INTERFACE
     public string regularExpressionTreatment( string text )
     {
-        return Regex.Replace( text, _input, _ligthEvaluator );
+        return Regex.Replace( text, _input, _lightEvaluator );
     }
 
     public string regularExpressionTreatment( string text, ref List<SpecialMessageFeature> featuresToAdd )

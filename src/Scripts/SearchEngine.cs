@@ -81,7 +81,7 @@ public class SearchEngine : MonoBehaviour
     {
         for ( int i = 0; i < punchlines.Length; i++ )
         {
-            if ( punchlines[i].isTaged( tag ) ) return punchlines[i];
+            if ( punchlines[i].isTagged( tag ) ) return punchlines[i];
         }
 
         return null;
@@ -92,7 +92,7 @@ public class SearchEngine : MonoBehaviour
         List<Punchline> toReturn = new List<Punchline>();
         for ( int i = 0; i < punchlines.Length; i++ )
         {
-            if ( punchlines[i].isTaged( "Start" ) ) toReturn.Add( punchlines[i] );
+            if ( punchlines[i].isTagged( "Start" ) ) toReturn.Add( punchlines[i] );
         }
 
         return toReturn.ToArray();

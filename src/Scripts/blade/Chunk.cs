@@ -261,7 +261,7 @@ public class Chunk : MonoBehaviour
         string picName = string.Empty;
         float ratio = 0;
         string[] info = fM.punchlineID.Split('-');
-        SearchEngine.instance.punchlines[int.Parse(info[0])].getSpriteFomAddPictureEffect(int.Parse(info[1]), out picName, out ratio);
+        SearchEngine.instance.punchlines[int.Parse(info[0])].getSpriteFromAddPictureEffect(int.Parse(info[1]), out picName, out ratio);
         Sprite pic = Resources.Load<Sprite>("Pictures/" + picName);
 
         rT.name = "message_" + _messages;

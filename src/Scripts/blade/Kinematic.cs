@@ -84,7 +84,7 @@ public class Kinematic : MonoBehaviour
       return;
     }
 
-    bool hasTag = _isPaused ? _current.isTaged(_currentPart.ToString()) : _current.isTaged((_currentPart + 1).ToString());
+    bool hasTag = _isPaused ? _current.isTagged(_currentPart.ToString()) : _current.isTagged((_currentPart + 1).ToString());
     if(hasTag)
     {
       if(_isPaused)
@@ -109,7 +109,7 @@ public class Kinematic : MonoBehaviour
   {
     _currentPart++;
 
-    if((_current != null) && _current.isTaged(_currentPart.ToString()))
+    if((_current != null) && _current.isTagged(_currentPart.ToString()))
     {
       updateCaption();
     }

@@ -344,13 +344,13 @@ public class Punchline
 
         object[] parameters = new object[parametersInfo.Length];
         // Try to convert each parameter int the correct type of the correct method
-        bool paramtersAreValids = true;
+        bool parametersAreValid = true;
         for (int i = 0; i < parametersInfo.Length; i++)
         {
             if (!isParameterValid(parametersString[i].Trim(), parametersInfo[i], out parameters[i]))
-                paramtersAreValids = false;
+                parametersAreValid = false;
         }
-        if (!paramtersAreValids)
+        if (!parametersAreValid)
             return;
         
         _methods.Add(method);
@@ -384,7 +384,7 @@ public class Punchline
     }
     #endregion
     #region Others
-    public bool isTaged(string tag)
+    public bool isTagged(string tag)
     {
         for (int i = 0; i < tags.Count; i++)
         {
@@ -439,7 +439,7 @@ public class Punchline
         return _parameters[index][0].ToString();
     }
 
-    public void getSpriteFomAddPictureEffect(int index, out string sprite, out float ratio)
+    public void getSpriteFromAddPictureEffect(int index, out string sprite, out float ratio)
     {
         sprite = _parameters[index][0].ToString();
         ratio = float.Parse(_parameters[index][1].ToString());
@@ -864,7 +864,7 @@ public class Punchline
     {
         if (ValuesManager.instance.retrieving)
             return;
-        SuccessManager.instance.completeSucces(name);
+        SuccessManager.instance.completeSuccess(name);
     }
     /*=============================================*/
 

@@ -38,7 +38,7 @@ public class SuccessManager : MonoBehaviour
         DontDestroyOnLoad(gameObject);
     }
 
-    public void completeSucces(string name)
+    public void completeSuccess(string name)
     {
         if (completeSuccessEvent != null)
         {

@@ -258,7 +258,7 @@ public class ButtonsManager : MonoBehaviour
         Punchline[] newPunchlines = SearchEngine.instance.nextTurn();
         if (!GameManager.instance.isThisPlayerTurn() || isNextPunchlineNeutral(ref newPunchlines, false))
         {
-            // Ce que finit de dire l'autre joueur Ã©tait la fin de la partie
+            // Ce que finit de dire l'autre joueur était la fin de la partie
             return true;
         }
         return false;
@@ -311,7 +311,7 @@ public class ButtonsManager : MonoBehaviour
         parentRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, currentButtonPos + ValuesManager.instance.settings.distanceBetweenPictures);
     }
 
-    public bool areButtonsDeactivate()
+    public bool areButtonsDeactivated()
     {
         for (int i = 0; i < _buttons.Length; ++i)
         {

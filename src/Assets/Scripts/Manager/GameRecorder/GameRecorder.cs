@@ -82,7 +82,7 @@ public class GameRecorder : MonoBehaviour {
 				break;
 			}
 			case State.Playing: {
-				if(ButtonsManager.instance.areButtonsDeactivate()) {
+				if(ButtonsManager.instance.areButtonsDeactivated()) {
 					return;
 				}
 				bool found = false;

@@ -304,8 +304,8 @@ public class AsynchronousNetworkManager : MonoBehaviour {
 		}
 	}
 
-	public void retrievePunchlinesFromStart(Action onSucess, Action onFailure) {
-		_onCallbackSuccess = onSucess;
+	public void retrievePunchlinesFromStart(Action onSuccess, Action onFailure) {
+		_onCallbackSuccess = onSuccess;
 		_onCallbackFailure = onFailure;
 		StartCoroutine("retrievePunchlinesFromStartCoroutine");
 	}

@@ -9,7 +9,7 @@ public class Controller_ScrollRect : AnimationController
 
 	private RectTransform _rectTransform;
 
-	private RectTransform _chunk, _chunkParent, _container, _scrollRecTransform;
+	private RectTransform _chunk, _chunkParent, _container, _scrollRectTransform;
 
 	[Range(0, 1)]
 	public float relativeTopPos = 1;
@@ -34,7 +34,7 @@ public class Controller_ScrollRect : AnimationController
 		{
 			scrollRect.onValueChanged.AddListener(onValueChanged);
 
-			_scrollRecTransform = scrollRect.GetComponent<RectTransform>();
+			_scrollRectTransform = scrollRect.GetComponent<RectTransform>();
 		}
 
 		StartCoroutine("findParents");
@@ -88,7 +88,7 @@ public class Controller_ScrollRect : AnimationController
 		}
 		else
 		{
-			float v = 1 - Mathf.Abs(d) / _scrollRecTransform.rect.height;
+			float v = 1 - Mathf.Abs(d) / _scrollRectTransform.rect.height;
 			v = Mathf.Clamp(v, relativeBottomPos, relativeTopPos);
 			v = (relativeTopPos - v) / (relativeTopPos - relativeBottomPos);
 
