@@ -23,7 +23,7 @@ public class RegexManager : MonoBehaviour
         }
     }
 
-    string _input;
+    string _pattern;
     MatchEvaluator _evaluator;
     MatchEvaluator _lightEvaluator;
     List<SpecialMessageFeature> _featuresToAdd;
@@ -45,7 +45,7 @@ public class RegexManager : MonoBehaviour
 
         _evaluator = new MatchEvaluator( getTextAndFeatures );
         _lightEvaluator = new MatchEvaluator( getText );
-        _input = "<[-a-zA-Z0-9._=,:/" + Regex.Escape( "+?. " ) + "]+>";
+        _pattern = "<[-a-zA-Z0-9._=,:/" + Regex.Escape( "+?. " ) + "]+>";
     }
 
 
@@ -55,7 +55,7 @@ public class RegexManager : MonoBehaviour
     // ============================================ INTERFACE
     public string regularExpressionTreatment( string text )
     {
-        return Regex.Replace( text, _input, _lightEvaluator );
+        return Regex.Replace( text, _pattern, _lightEvaluator );
     }
 
     public string regularExpressionTreatment( string text, ref List<SpecialMessageFeature> featuresToAdd )
@@ -63,7 +63,7 @@ public class RegexManager : MonoBehaviour
         featuresToAdd.Clear();
         _featuresToAdd = featuresToAdd;
 
-        string toReturn = Regex.Replace( text, _input, _evaluator );
+        string toReturn = Regex.Replace( text, _pattern, _evaluator );
 
         while ( toReturn.Contains( "« " ) ) toReturn = toReturn.Remove( toReturn.IndexOf( "« " ), 2 );
         while ( toReturn.Contains( " »" ) ) toReturn = toReturn.Remove( toReturn.IndexOf( " »" ), 2 );

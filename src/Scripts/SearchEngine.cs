@@ -71,7 +71,7 @@ public class SearchEngine : MonoBehaviour
     {
         for ( int i = 0; i < _punchlines.Length; i++ )
         {
-            if ( (object)_punchlines[i] == (object)punchline ) return i;
+            if ( _punchlines[i] == punchline ) return i;
         }
 
         return -1;
@@ -103,9 +103,8 @@ public class SearchEngine : MonoBehaviour
         return nextTurn( GameManager.instance.selectedPunchline );
     }
 
-    public Punchline[] nextTurn( Punchline punchline )
+    public Punchline[] nextTurn( Punchline current )
     {
-        Punchline current = punchline;
         List<Punchline> toReturn = new List<Punchline>();
 
         // Getting sons that meet the requirements (tags + only once + counters)
@@ -114,10 +113,10 @@ public class SearchEngine : MonoBehaviour
             if ( punchlines[current.children[i]].wasUsed ) continue;
 
             // tags
-            bool ctagCheck = false;
+            bool tagsCheck = false;
             if ( punchlines[current.children[i]].tags.Count == 0 )
             {
-                ctagCheck = true;
+                tagsCheck = true;
             }
             else
             {
@@ -131,7 +130,7 @@ public class SearchEngine : MonoBehaviour
                     }
                 }
 
-                if ( tagsRequirements ) ctagCheck = true;
+                if ( tagsRequirements ) tagsCheck = true;
             }
 
             // counters
@@ -158,7 +157,7 @@ public class SearchEngine : MonoBehaviour
             }
 
             // final check
-            if ( ctagCheck && countersCheck ) toReturn.Add( punchlines[current.children[i]] );
+            if ( tagsCheck && countersCheck ) toReturn.Add( punchlines[current.children[i]] );
         }
 
         // Removing duplicated neutrals

@@ -104,17 +104,17 @@ public class Simulation : MonoBehaviour
             return PlayerToAffect.Both;
         }
 
-        bool atLeast0I1 = true;
-        bool atLeast1I0 = true;
+        bool allForPlayer01 = true;
+        bool allForPlayer02 = true;
         for ( int i = 0; i < nextPunchlines.Length; i++ )
         {
-            if ( nextPunchlines[i].playerToAffect == PlayerToAffect.Player01 ) atLeast1I0 = false;
-            if ( nextPunchlines[i].playerToAffect == PlayerToAffect.Player02 ) atLeast0I1 = false;
-            if ( nextPunchlines[i].playerToAffect == PlayerToAffect.Both ) atLeast0I1 = atLeast1I0 = false;
+            if ( nextPunchlines[i].playerToAffect == PlayerToAffect.Player01 ) allForPlayer02 = false;
+            if ( nextPunchlines[i].playerToAffect == PlayerToAffect.Player02 ) allForPlayer01 = false;
+            if ( nextPunchlines[i].playerToAffect == PlayerToAffect.Both ) allForPlayer01 = allForPlayer02 = false;
         }
 
-        if ( atLeast0I1 ) return PlayerToAffect.Player01;
-        if ( atLeast1I0 ) return PlayerToAffect.Player02;
+        if ( allForPlayer01 ) return PlayerToAffect.Player01;
+        if ( allForPlayer02 ) return PlayerToAffect.Player02;
         return PlayerToAffect.Both;
     }
 }

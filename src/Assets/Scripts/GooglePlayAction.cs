@@ -16,7 +16,7 @@ public class GooglePlayAction : MenuAction
         else
             GooglePlayManager.instance.authenticate(delegate(bool result)
         {
-            GooglePlayManager.instance.isConnected(result);
+            GooglePlayManager.instance.setConnected(result);
             if (result)
             {
                 GooglePlayManager.instance.showAchievements();

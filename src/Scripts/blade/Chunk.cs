@@ -197,9 +197,9 @@ public class Chunk : MonoBehaviour
   public void addPicture(Sprite picture, float ratio, string punchlineID, out int deltaSize)
   {
     ratio = Mathf.Clamp01(ratio);
-    GameObject goo = ObjectsPooler.instance.instantiate("message_template");
-    goo.name = "message_" + _messages;
-    RectTransform rT = goo.GetComponent<RectTransform>();
+    GameObject go = ObjectsPooler.instance.instantiate("message_template");
+    go.name = "message_" + _messages;
+    RectTransform rT = go.GetComponent<RectTransform>();
 
     setupPicture(rT, picture);
 
@@ -220,7 +220,7 @@ public class Chunk : MonoBehaviour
   /// </summary>
   private void regenerate()
   {
-    MessageXMLSerializer result = new MessageXMLSerializer();
+    MessageXMLSerializer result;
     DataManager.LoadBinaryData<MessageXMLSerializer>(_dataPath, out result);
 
     if(result == null)

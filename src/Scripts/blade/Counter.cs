@@ -11,9 +11,6 @@ public class Counter
   public int value;
   ////////////////////////////////////////////
 
-  private static Dictionary<string, int> dummy;
-  ////////////////////////////////////////////
-
   public Counter()
   {
   }

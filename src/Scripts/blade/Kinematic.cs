@@ -38,15 +38,15 @@ public class Kinematic : MonoBehaviour
 
   void Start()
   {
-    Transform parent = getParent();
-    DestroyKinematic d = parent.gameObject.AddComponent<DestroyKinematic>();
+    Transform root = getRoot();
+    DestroyKinematic d = root.gameObject.AddComponent<DestroyKinematic>();
     onEnd.AddListener(d.execute);
 
-    _current = SearchEngine.instance.getFirstPunchlineWithTag(parent.name.Remove(parent.name.IndexOf("(Clone)")));
+    _current = SearchEngine.instance.getFirstPunchlineWithTag(root.name.Remove(root.name.IndexOf("(Clone)")));
     updateCaption();
   }
 
-  Transform getParent()
+  Transform getRoot()
   {
     Transform current = transform;
     Transform result = current;

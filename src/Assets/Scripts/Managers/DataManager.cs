@@ -12,9 +12,9 @@ public static class DataManager {
         try {
             var serializer = new XmlSerializer(typeof(T));
             var encoding = new UTF8Encoding(false);
-            var xmlEncoding = new StreamWriter(new FileStream(path, FileMode.Create), encoding);
-            serializer.Serialize(xmlEncoding, objectToSerialize);
-            xmlEncoding.Close();
+            var writer = new StreamWriter(new FileStream(path, FileMode.Create), encoding);
+            serializer.Serialize(writer, objectToSerialize);
+            writer.Close();
         }
         catch(IOException e) {
             Debug.LogError(e.Message);

@@ -31,9 +31,7 @@ public class PlayerInfo
 
     public void copyTagsFrom(List<string> tagsToAdd)
     {
-        var array = new string[tagsToAdd.Count];
-        tagsToAdd.CopyTo(array);
-        _activeTags = array.ToList();
+        _activeTags = tagsToAdd.ToList();
     }
 
     public void removeTag(string tag)

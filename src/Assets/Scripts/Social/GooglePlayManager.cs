@@ -64,7 +64,7 @@ public class GooglePlayManager : SocialCenterManager
         }
     }
 
-    public void isConnected(bool value)
+    public void setConnected(bool value)
     {
         _data.isConnected = value;
         DataManager.SaveBinaryData(Application.persistentDataPath + "/social.dat", _data);

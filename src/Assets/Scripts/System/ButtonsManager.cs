@@ -75,8 +75,7 @@ public class ButtonsManager : MonoBehaviour
 
             _buttons[i].deactivate(false);
         }
-        RectTransform y = GetComponent<RectTransform>();
-        y.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, (height + 10f) * ValuesManager.instance.settings.maxSentencesNumber);
+        _rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, (height + 10f) * ValuesManager.instance.settings.maxSentencesNumber);
     }
 
     public void firstOfflineUpdate()
@@ -307,8 +306,7 @@ public class ButtonsManager : MonoBehaviour
                 currentButtonPos += _buttons[i].resize() + ValuesManager.instance.settings.distanceBetweenButtons;
             }
         }
-        RectTransform parentRect = GetComponent<RectTransform>();
-        parentRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, currentButtonPos + ValuesManager.instance.settings.distanceBetweenPictures);
+        _rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, currentButtonPos + ValuesManager.instance.settings.distanceBetweenPictures);
     }
 
     public bool areButtonsDeactivated()

@@ -131,9 +131,9 @@ public class CodedWordsManager : MonoBehaviour
             {
                 syllables += "-";
             }
-            int randSentence = UnityEngine.Random.Range(0, 100);
-            randSentence *= 3;
-            syllables += syllable.Substring(randSentence, 3);
+            int randSyllable = UnityEngine.Random.Range(0, 100);
+            randSyllable *= 3;
+            syllables += syllable.Substring(randSyllable, 3);
             rand--;
         }
         return syllables.ToUpper();

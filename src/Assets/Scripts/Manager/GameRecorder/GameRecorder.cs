@@ -29,8 +29,8 @@ public class GameRecorder : MonoBehaviour {
 			if (_instance == null) {
 				_instance = FindObjectOfType<GameRecorder>();
 				if (_instance == null) {
-					GameObject gameObject = new GameObject("[GAME_RECORDER]");
-					_instance = gameObject.AddComponent<GameRecorder>();
+					GameObject go = new GameObject("[GAME_RECORDER]");
+					_instance = go.AddComponent<GameRecorder>();
 				}
 			}
 			return _instance;

@@ -28,8 +28,8 @@ public class AsynchronousNetworkManager : MonoBehaviour {
 			if (_instance == null) {
 				_instance = FindObjectOfType<AsynchronousNetworkManager>();
 				if (_instance == null) {
-					GameObject gameObject = new GameObject("[NETWORK_MANAGER]");
-					_instance = gameObject.AddComponent<AsynchronousNetworkManager>();
+					GameObject go = new GameObject("[NETWORK_MANAGER]");
+					_instance = go.AddComponent<AsynchronousNetworkManager>();
 				}
 			}
 			return _instance;

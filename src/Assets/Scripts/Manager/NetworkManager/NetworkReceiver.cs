@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 public class NetworkReceiver : MonoBehaviour {
 
-	private static Dictionary<string, int> kw;
-
 	public float loopTime = 5f;
 	public float secureWaitingTime = 1f;
 

@@ -10,8 +10,8 @@ public class NetworkDataManager : MonoBehaviour {
 			if (_instance == null) {
 				_instance = FindObjectOfType<NetworkDataManager>();
 				if (_instance == null) {
-					GameObject gameObject = new GameObject("[NETWORK_MANAGER]");
-					_instance = gameObject.AddComponent<NetworkDataManager>();
+					GameObject go = new GameObject("[NETWORK_MANAGER]");
+					_instance = go.AddComponent<NetworkDataManager>();
 				}
 			}
 			return _instance;
