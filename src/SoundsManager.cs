@@ -172,8 +172,7 @@ public class SoundsManager : MonoBehaviour {
             }
         }
 
-        AudioSource newSource = null;
-        newSource = go.AddComponent<AudioSource>();
+        AudioSource newSource = go.AddComponent<AudioSource>();
         if (prefab != null)
         {
             newSource = copyAudioSource(newSource, prefab);
@@ -263,8 +262,7 @@ public class SoundsManager : MonoBehaviour {
             }
         }
 
-        AudioSource source = null;
-        source = gameObject.AddComponent<AudioSource>();
+        AudioSource source = gameObject.AddComponent<AudioSource>();
         source.outputAudioMixerGroup = _master;
         _sources.Add(source);
 

@@ -22,7 +22,7 @@ public class EndingSave : MonoBehaviour
 public class Ending
 {
     public int seed;
-    public System.Collections.Generic.Dictionary<string, int> words;
+    public Dictionary<string, int> words;
 
     public Ending()
     {

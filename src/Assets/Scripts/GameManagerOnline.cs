@@ -32,7 +32,7 @@ public class GameManagerOnline : GameManager
 
 		_receiver = FindObjectOfType<NetworkReceiver>();
 
-		AsynchronousNetworkManager.instance.retrievePunchlinesFromStart(new System.Action(onRetrievePunchlines), onRetrievePunchlines);
+		AsynchronousNetworkManager.instance.retrievePunchlinesFromStart(onRetrievePunchlines, onRetrievePunchlines);
 	}
 
 	protected override void onRetrievePunchlines()

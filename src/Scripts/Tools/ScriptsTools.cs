@@ -21,8 +21,7 @@ public abstract class SetupObjectUtility
 	{
 		string[] parts;
 		
-		string s = go.name;
-		parts = s.Split(separator.ToCharArray());
+		parts = go.name.Split(separator.ToCharArray());
 		
 		if (!remove)
 		{

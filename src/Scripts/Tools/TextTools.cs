@@ -5,7 +5,7 @@ public abstract class Tools
 	public static string convert(float time)
 	{
 		int sec = Mathf.FloorToInt(time);
-		int min = (int)(sec / 60);
+		int min = sec / 60;
 		
 		sec -= min * 60;
 		

@@ -402,7 +402,7 @@ public class Punchline
         if (other == this)
             return false;
 
-        return (int)priorityLevel > (int)other.priorityLevel;
+        return priorityLevel > other.priorityLevel;
     }
     public Delayer.Mode getDelayerMode(out float delay)
     {
@@ -442,7 +442,7 @@ public class Punchline
     public void getSpriteFromAddPictureEffect(int index, out string sprite, out float ratio)
     {
         sprite = _parameters[index][0].ToString();
-        ratio = float.Parse(_parameters[index][1].ToString());
+        ratio = (float)_parameters[index][1];
     }
     #region New methods for dialogue system V3
     public void read()
@@ -501,7 +501,7 @@ public class Punchline
             for (int i = methodsToDelay.Count - 1; i >= 0; i--)
             {
                 int currentIndex = methodsToDelay[i];
-                float newDelay = delayBetweenEffects;
+                float newDelay;
                 Delayer.Mode mode = getDelayerMode(i, ref methodsToDelay, delayBetweenEffects, out newDelay);
 
                 Delayer.instance.addMethodToWaitList<Punchline>(null, _methods[currentIndex].Name, _parameters[currentIndex], mode, newDelay);
@@ -691,8 +691,7 @@ public class Punchline
     }
     public static void ActivateTagWithPercentage(string tagsToActivate, string tagsToDeactivate, float percent, string playerToAffect, float randomValue)
     {
-        float rand = randomValue;
-        if (rand > percent)
+        if (randomValue > percent)
             return;
         bool affect01, affect02;
         getPlayersToAffect(playerToAffect, out affect01, out affect02);

@@ -20,8 +20,7 @@ public class ExtendedText : Text {
 
         // ---
 
-        Rect localBounds;
-        localBounds = new Rect(); // in relation to root
+        Rect localBounds = new Rect(); // in relation to root
 
         // ---
 
@@ -67,10 +66,8 @@ public class ExtendedText : Text {
                 }
 
                 // résolution du problème de largeur variable
-                if(float.IsNaN(_characters[j].charWidth)) {
-                    if(!(_characters[j].charWidth < 1.0f))
-                        continue;
-                }
+                if(float.IsNaN(_characters[j].charWidth))
+                    continue;
 
                 localBounds.x += Mathf.RoundToInt(_characters[j].charWidth);
 

@@ -68,7 +68,7 @@ public class GameRecorder : MonoBehaviour {
 	}
 
 	private void Start() {
-		_record.SetActive(state == State.Recording ? true : false);
+		_record.SetActive(state == State.Recording);
 		_loadedFile = ValuesManager.instance.settings.fileToLoad;
 	}
 

@@ -51,7 +51,7 @@ public class Swipe : MonoBehaviour {
 		// we store position
 		//////////////////////////
 		if(_start) {
-			_firstPressPos = new Vector2(_position.x, _position.y);
+			_firstPressPos = _position;
 			_timer = 0.0f;
 		}
 		
@@ -69,7 +69,7 @@ public class Swipe : MonoBehaviour {
 		// we call functions corresponding to Swipe
 		/////////////////////////////
 		if(_end) {
-			_secondPressPos = new Vector2(_position.x, _position.y);
+			_secondPressPos = _position;
 			_currentSwipe = new Vector2(_secondPressPos.x - _firstPressPos.x, _secondPressPos.y - _firstPressPos.y);
 			_currentSwipe = (Mathf.Abs(_currentSwipe.x) > Mathf.Abs(_currentSwipe.y)) ? Vector2.right * _currentSwipe.x : Vector2.up * _currentSwipe.y;
 			

@@ -72,7 +72,7 @@ public class NetworkReceiver : MonoBehaviour {
 	}
 
 	private static bool tryParsePunchlineIDs(string value, List<int> ids) {
-		int count = ((ICollection)SearchEngine.instance.punchlines).Count;
+		int count = SearchEngine.instance.punchlines.Length;
 		string[] punchlines = value.Split(',');
 		for (int i = 0; i < punchlines.Length; ++i) {
 			int id;
