@@ -109,6 +109,11 @@ public static class Program
             return;
         }
         string argument = words.Length > 1 ? words[1] : string.Empty;
+        if (!hasValue && (words[0] == "music" || words[0] == "fx" || words[0] == "delay"))
+        {
+            Console.WriteLine("(" + words[0] + " needs a number)");
+            return;
+        }
         switch (words[0])
         {
             case "language":

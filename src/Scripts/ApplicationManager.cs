@@ -49,7 +49,7 @@ public class ApplicationManager : MonoBehaviour {
         }
         else
         {
-            DestroyImmediate(this);
+            DestroyImmediate(gameObject);
             return;
         }
 

@@ -165,14 +165,14 @@ public class SearchEngine : MonoBehaviour
         {
             for ( int i = toReturn.Count - 1; i >= 0; i-- )
             {
-                if ( toReturn[i].isNeutral ) toReturn.Remove( toReturn[i] );
+                if ( toReturn[i].isNeutral && toReturn.Count > 1 ) toReturn.Remove( toReturn[i] );
             }
         }
 
         // Shuffle
         for ( int i = toReturn.Count - 1; i >= 0; i-- )
         {
-            int rand = Random.Range( 0, i );
+            int rand = Random.Range( 0, i + 1 );
             Punchline tmp = toReturn[i];
             toReturn[i] = toReturn[rand];
             toReturn[rand] = tmp;

@@ -170,6 +170,7 @@ namespace UnityEngine
         public Color startColor = Color.white;
         public float startSpeed = 5f;
         public float startSize = 1f;
+        public float emissionRate = 10f;
         [NonSerialized] bool _playing;
 
         public bool isPlaying

@@ -23,10 +23,9 @@ public class OptionsData : MonoBehaviour
 
     public void load()
     {
-        if (File.Exists(Application.persistentDataPath + "/options.dat"))
+        OptionsValues optionsValues;
+        if (File.Exists(Application.persistentDataPath + "/options.dat") && DataManager.LoadBinaryData(Application.persistentDataPath + "/options.dat", out optionsValues))
         {
-            OptionsValues optionsValues;
-            DataManager.LoadBinaryData(Application.persistentDataPath + "/options.dat", out optionsValues);
             musicVolume.value = optionsValues.musicVolume;
             FXVolume.value = optionsValues.FXVolume;
             if (language != null)

@@ -88,7 +88,11 @@ public class PlayerData : MonoBehaviour
 			return;
 		}
 
-		DataManager.LoadBinaryData<GameStateSave>(Application.persistentDataPath + "/gameState.save", out _state);
+		if (!DataManager.LoadBinaryData<GameStateSave>(Application.persistentDataPath + "/gameState.save", out _state))
+		{
+			_state = new GameStateSave();
+			return;
+		}
 		if (string.IsNullOrEmpty(_state.fileName))
 		{
 			_state.fileName = "OTC_1-0";
@@ -168,25 +172,25 @@ public class PlayerData : MonoBehaviour
 
 	public void loadCheckpoint()
 	{
-		if (!File.Exists(Application.persistentDataPath + "/" + checkpointToLoad + ".save"))
+		if (!File.Exists(Application.persistentDataPath + "/" + checkpointToLoad + ".save")
+			|| !DataManager.LoadBinaryData<GameStateSave>(Application.persistentDataPath + "/" + checkpointToLoad + ".save", out _state))
 		{
 			removeSave();
 			return;
 		}
 
-		DataManager.LoadBinaryData<GameStateSave>(Application.persistentDataPath + "/" + checkpointToLoad + ".save", out _state);
 		DataManager.SaveBinaryData<GameStateSave>(Application.persistentDataPath + "/gameState.save", _state);
 	}
 
 	public void loadLastCheckpoint()
 	{
-		if (!File.Exists(Application.persistentDataPath + "/" + _lastCheckpoint + ".save"))
+		if (!File.Exists(Application.persistentDataPath + "/" + _lastCheckpoint + ".save")
+			|| !DataManager.LoadBinaryData<GameStateSave>(Application.persistentDataPath + "/" + _lastCheckpoint + ".save", out _state))
 		{
 			removeSave();
 			return;
 		}
 
-		DataManager.LoadBinaryData<GameStateSave>(Application.persistentDataPath + "/" + _lastCheckpoint + ".save", out _state);
 		DataManager.SaveBinaryData<GameStateSave>(Application.persistentDataPath + "/gameState.save", _state);
 	}
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Component : 
-/// - Tween the start color, start speed and start size of a Particle System in moving between two assigned values for each
+/// - Tween the start color, start speed, start size and emission rate of a Particle System in moving between two assigned values for each
 /// </summary>
 
 public class ReceiverParticles : ReceiverTween {
@@ -37,6 +37,7 @@ public class ReceiverParticles : ReceiverTween {
 		_particles.startColor = Color.Lerp(_startColor,_desiredColor,getProgress());
 		_particles.startSpeed = Mathf.Lerp(_startSpeed,_desiredSpeed,getProgress());
 		_particles.startSize = Mathf.Lerp(_startSize,_desiredSize,getProgress());
+		_particles.emissionRate = Mathf.Lerp(_startEmissionRate,_desiredEmissionRate,getProgress());
 	}
 
 	public override void setStartValues(){
@@ -45,5 +46,6 @@ public class ReceiverParticles : ReceiverTween {
 		_startColor = _particles.startColor;
 		_startSpeed = _particles.startSpeed;
 		_startSize = _particles.startSize;
+		_startEmissionRate = _particles.emissionRate;
 	}
 }

@@ -496,7 +496,7 @@ public class Chunk : MonoBehaviour
     {
       hide();
     }
-    else if( bottom < (_scrollRect.anchoredPosition.y + 15) || top > (_scrollRect.anchoredPosition.y - _scrollRect.rect.y - 15) )
+    else if( bottom < (_scrollRect.anchoredPosition.y + 15) || top > (_scrollRect.anchoredPosition.y - _scrollRect.rect.size.y - 15) )
     {
       display();
     }

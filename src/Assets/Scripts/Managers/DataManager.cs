@@ -1,7 +1,9 @@
 using UnityEngine;
+using System;
 using System.IO;
 using System.Xml.Serialization;
 using System.Text;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 // classe non singleton
@@ -31,12 +33,14 @@ public static class DataManager {
 
         try {
             var serializer = new XmlSerializer(typeof(T));
-            var stream = new FileStream(path, FileMode.Open);
-
-            result = (T) serializer.Deserialize(stream);
-            stream.Close();
+            using(var stream = new FileStream(path, FileMode.Open)) {
+                result = (T) serializer.Deserialize(stream);
+            }
         }
         catch(IOException e) {
+            Debug.LogError(e.Message);
+        }
+        catch(InvalidOperationException e) {
             Debug.LogError(e.Message);
         }
     }
@@ -63,13 +67,17 @@ public static class DataManager {
 
         try {
             var serializer = new BinaryFormatter();
-            var file = File.Open(path, FileMode.Open);
-
-            result = (T) serializer.Deserialize(file);
-            file.Close();
+            using(var file = File.Open(path, FileMode.Open)) {
+                result = (T) serializer.Deserialize(file);
+            }
         }
         catch(IOException e) {
             Debug.LogError(e.Message);
+            return false;
+        }
+        catch(SerializationException e) {
+            Debug.LogError(e.Message);
+            return false;
         }
 
         return true;

@@ -77,12 +77,11 @@ public class GameCenterManager : SocialCenterManager
         try
         {
             UnityEngine.SocialPlatforms.GKAchievementReporter.ReportAchievement(_achievements[name], 100f, true);
+            _achievements.Remove(name);
         }
         catch
         {
             Debug.LogError("Failed to report achievement " + _achievements[name]);
         }
-        
-        _achievements.Remove(name);
     }
 }

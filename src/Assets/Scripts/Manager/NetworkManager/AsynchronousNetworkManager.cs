@@ -169,8 +169,8 @@ public class AsynchronousNetworkManager : MonoBehaviour {
 		WWW www = new WWW(ValuesManager.instance.fullserverURL + "addnewplayer", form);
 		yield return www;
 		if( string.IsNullOrEmpty(www.error) == false) {
-			executeCallbackFailure();
 			_errorMessage = www.error;
+			executeCallbackFailure();
 		}
 		else {
 			int.TryParse(www.text, out _playerID);
@@ -184,6 +184,7 @@ public class AsynchronousNetworkManager : MonoBehaviour {
 		_onCallbackFailure = onFailure;
 		if (_playerID == -1) {
 			StopCoroutine("addNewPlayerToDataBaseCoroutine");
+			executeCallbackSuccess();
 		}
 		else {
 			StartCoroutine("removePlayerFromDataBaseCoroutine");

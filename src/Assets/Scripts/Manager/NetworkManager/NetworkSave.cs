@@ -44,10 +44,15 @@ public class NetworkDataManager : MonoBehaviour {
 		if (File.Exists(Application.persistentDataPath + "/networkData.dat")) {
 			FileStream file = File.Open(Application.persistentDataPath + "/networkData.dat", FileMode.Open);
 			BinaryReader reader = new BinaryReader(file);
-			NetworkData data = new NetworkData(reader.ReadInt32(), reader.ReadInt32(), reader.ReadBoolean());
-			data.seed = reader.ReadInt32();
+			try {
+				NetworkData data = new NetworkData(reader.ReadInt32(), reader.ReadInt32(), reader.ReadBoolean());
+				data.seed = reader.ReadInt32();
+				AsynchronousNetworkManager.instance.loadData(data);
+			}
+			catch (IOException e) {
+				Debug.LogError(e.Message);
+			}
 			reader.Close();
-			AsynchronousNetworkManager.instance.loadData(data);
 		}
 	}
 
@@ -62,7 +67,12 @@ public class NetworkDataManager : MonoBehaviour {
 		if (File.Exists(Application.persistentDataPath + "/server.dat")) {
 			FileStream file = File.Open(Application.persistentDataPath + "/server.dat", FileMode.Open);
 			BinaryReader reader = new BinaryReader(file);
-			ValuesManager.instance.serverURL = reader.ReadString();
+			try {
+				ValuesManager.instance.serverURL = reader.ReadString();
+			}
+			catch (IOException e) {
+				Debug.LogError(e.Message);
+			}
 			reader.Close();
 		}
 	}
