@@ -24,7 +24,7 @@ public class OptionsData : MonoBehaviour
     public void load()
     {
         OptionsValues optionsValues;
-        if (File.Exists(Application.persistentDataPath + "/options.dat") && DataManager.LoadBinaryData(Application.persistentDataPath + "/options.dat", out optionsValues))
+        if (DataManager.LoadBinaryData(Application.persistentDataPath + "/options.dat", out optionsValues))
         {
             musicVolume.value = optionsValues.musicVolume;
             FXVolume.value = optionsValues.FXVolume;

@@ -172,8 +172,7 @@ public class PlayerData : MonoBehaviour
 
 	public void loadCheckpoint()
 	{
-		if (!File.Exists(Application.persistentDataPath + "/" + checkpointToLoad + ".save")
-			|| !DataManager.LoadBinaryData<GameStateSave>(Application.persistentDataPath + "/" + checkpointToLoad + ".save", out _state))
+		if (!DataManager.LoadBinaryData<GameStateSave>(Application.persistentDataPath + "/" + checkpointToLoad + ".save", out _state))
 		{
 			removeSave();
 			return;
@@ -184,8 +183,7 @@ public class PlayerData : MonoBehaviour
 
 	public void loadLastCheckpoint()
 	{
-		if (!File.Exists(Application.persistentDataPath + "/" + _lastCheckpoint + ".save")
-			|| !DataManager.LoadBinaryData<GameStateSave>(Application.persistentDataPath + "/" + _lastCheckpoint + ".save", out _state))
+		if (!DataManager.LoadBinaryData<GameStateSave>(Application.persistentDataPath + "/" + _lastCheckpoint + ".save", out _state))
 		{
 			removeSave();
 			return;
